@@ -1,0 +1,228 @@
+namespace DisplayDiagEvents
+{
+  using System;
+  using System.Runtime.InteropServices;
+  using System.Runtime.CompilerServices;
+  using System.Management;
+  using System.Diagnostics;
+  using System.Collections.Generic;
+  using System.Text.RegularExpressions;
+
+  public unsafe partial class DisplayDiagWrapper : IDisposable
+  {
+    unsafe public Diagnostic.TestEvent* DisplayTest;
+    public ushort displayCount;
+    public ushort ActiveIndex;
+    unsafe public DISPLAY_DEVICE_INFO* displayInfo;
+    public string TestResults;
+    unsafe public DisplayDiagWrapper()
+    {
+      // If the call below throws, continue_1 stays false and the finally block frees this
+      // allocation. On success, ownership passes to DisplayTest, which DisposeNative frees.
+      var nativeTestResult = (Diagnostic.TestEvent*)Module1.@new(1ul);
+      bool continue_1 = false;
+      Diagnostic.TestEvent* fun_result;
+      try
+      {
+        if (nativeTestResult != null)
+        {
+          fun_result = Module1.apd(nativeTestResult);
+        }
+        else
+        {
+          fun_result = null;
+        }
+
+        continue_1 = true;
+      }
+      finally
+      {
+        if (!continue_1)
+        {
+          Module1.delete(nativeTestResult, 1ul);
+        }
+      }
+
+      DisplayTest = fun_result;
+      TestResults = "";
+      displayCount = (ushort)(0);
+      ActiveIndex = (ushort)(0);
+      displayInfo = null;
+      GC.KeepAlive(this);
+    }
+    unsafe private void DisposeNative()
+    {
+      var nativeTestResult_1 = DisplayTest;
+      if (nativeTestResult_1 != null)
+      {
+        Module1.delete(nativeTestResult_1, 1ul);
+      }
+
+      var displayInfo_1 = displayInfo;
+      if (displayInfo_1 != null)
+      {
+        Module1.beo(displayInfo_1);
+        // Clearing both fields makes a second DisposeNative skip this block and makes
+        // GetDisplayCount return 0.
+        displayInfo = null;
+        displayCount = (ushort)(0);
+      }
+
+      GC.KeepAlive(this);
+    }
+    public string GetConfiguration()
+    {
+      string fun_result = "";
+      int activeCount = 0;
+
+      int sessionId = Process.GetCurrentProcess().SessionId;
+      // Session 0 is the non-interactive services session. There, display devices are not
+      // enumerated and activeCount stays 0.
+      if (sessionId > 0)
+      {
+        EnumerateDisplayDevices();
+        activeCount = displayCount;
+      }
+
+      Dictionary<string, string> monitorList = new Dictionary<string, string>();
+
+      try
+      {
+        ManagementObjectCollection.ManagementObjectEnumerator enumerator = new ManagementObjectSearcher("\\\\.\\ROOT\\WMI", "SELECT * FROM WmiMonitorID").Get().GetEnumerator();
+        try
+        {
+          while (enumerator.MoveNext())
+          {
+            ManagementObject wmiMonitorID = (ManagementObject)enumerator.Current;
+            Regex regexMonitorId = new Regex("MONITOR\\\\.*\\\\");
+
+            if (wmiMonitorID["InstanceName"] != null)
+            {
+              string wmiInstanceName = (string)wmiMonitorID["InstanceName"];
+              // The greedy match keeps everything up to the last backslash, so
+              // "DISPLAY\ABC1234\5&1&UID0_0" gives the key "MONITOR\ABC1234\".
+              Match matchMonitor = regexMonitorId.Match(wmiInstanceName.Replace("DISPLAY", "MONITOR"));
+              if (matchMonitor.Success)
+              {
+                if (wmiMonitorID["UserFriendlyName"] != null)
+                {
+                  // A null or zero-length friendly name falls back to "Laptop Screen".
+                  if ((ushort)wmiMonitorID["UserFriendlyNameLength"] != 0)
+                  {
+                    string userName = "";
+                    // Every element of the array is copied, whatever UserFriendlyNameLength says.
+                    ushort[] userFriendlyName = (ushort[])wmiMonitorID.Properties["UserFriendlyName"].Value;
+                    for (int i = 0; i < userFriendlyName.Length; i++)
+                    {
+                      ushort u = userFriendlyName[i];
+                      char c = (char)u;
+                      userName += c.ToString();
+                    }
+
+                    // Monitors with the same key overwrite each other, so the last one enumerated
+                    // wins.
+                    monitorList[matchMonitor.Value] = userName;
+                  }
+                  else
+                  {
+                    monitorList[matchMonitor.Value] = "Laptop Screen";
+                  }
+                }
+                else
+                {
+                  monitorList[matchMonitor.Value] = "Laptop Screen";
+                }
+              }
+            }
+          }
+        }
+        finally
+        {
+          var disposable = enumerator as IDisposable;
+          if (disposable != null)
+          {
+            enumerator.Dispose();
+          }
+        }
+
+        // In session 1, only monitors whose key equals GetDeviceId for an active index are listed,
+        // in device-index order. Other sessions list every WMI monitor found.
+        if (sessionId == 1)
+        {
+          for (int deviceIndex = 0; deviceIndex < activeCount; deviceIndex++)
+          {
+            string deviceId = GetDeviceId(deviceIndex);
+            if (monitorList.ContainsKey(deviceId))
+            {
+              // Each line has the form "name,id,Display\n".
+              fun_result = fun_result + (monitorList[deviceId] + "," + deviceId + ",Display\n");
+            }
+          }
+        }
+        else
+        {
+          Dictionary<string, string>.KeyCollection.Enumerator enumerator_1 = monitorList.Keys.GetEnumerator();
+          while (enumerator_1.MoveNext())
+          {
+            string monitorId = enumerator_1.Current;
+            fun_result = fun_result + (monitorList[monitorId] + "," + monitorId + ",Display\n");
+          }
+        }
+      }
+      catch (Exception e)
+      {
+        // On any failure, the lines built so far are returned, which may be an empty string.
+        Console.WriteLine(e.Message);
+      }
+
+      return fun_result;
+    }
+    public void SetCancel([MarshalAs(UnmanagedType.U1)] bool flag)
+    {
+      // False does nothing, so a requested cancel cannot be withdrawn here.
+      if (flag)
+      {
+        Module1.CancelTest();
+      }
+
+      GC.KeepAlive(this);
+    }
+    public void SetTestResult([MarshalAs(UnmanagedType.U1)] bool result)
+    {
+      if (result)
+      {
+        TestResults = "Display Test Passed";
+      }
+      else
+      {
+        TestResults = "Display Test Failed";
+      }
+    }
+    public void SetActiveDisplayIndex(ushort Index)
+    {
+      ActiveIndex = Index;
+    }
+    public ushort GetActiveDisplayIndex()
+    {
+      return ActiveIndex;
+    }
+    public int GetDisplayCount()
+    {
+      return displayCount;
+    }
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+      if (disposing)
+      {
+        DisposeNative();
+      }
+      return;
+    }
+    public void Dispose()
+    {
+      Dispose(true);
+      GC.SuppressFinalize(this);
+      return;
+    }
+  }
+}
