@@ -56,6 +56,7 @@ namespace DisplayDiagEvents
       if (nativeTestResult_1 != null)
       {
         Module1.delete(nativeTestResult_1, 1ul);
+        DisplayTest = null;
       }
 
       var displayInfo_1 = displayInfo;
@@ -88,12 +89,14 @@ namespace DisplayDiagEvents
 
       try
       {
-        ManagementObjectCollection.ManagementObjectEnumerator enumerator = new ManagementObjectSearcher("\\\\.\\ROOT\\WMI", "SELECT * FROM WmiMonitorID").Get().GetEnumerator();
+        using var searcher = new ManagementObjectSearcher("\\\\.\\ROOT\\WMI", "SELECT * FROM WmiMonitorID");
+        using var monitors = searcher.Get();
+        ManagementObjectCollection.ManagementObjectEnumerator enumerator = monitors.GetEnumerator();
         try
         {
           while (enumerator.MoveNext())
           {
-            ManagementObject wmiMonitorID = (ManagementObject)enumerator.Current;
+            using ManagementObject wmiMonitorID = (ManagementObject)enumerator.Current;
             Regex regexMonitorId = new Regex("MONITOR\\\\.*\\\\");
 
             if (wmiMonitorID["InstanceName"] != null)
@@ -110,9 +113,9 @@ namespace DisplayDiagEvents
                   if ((ushort)wmiMonitorID["UserFriendlyNameLength"] != 0)
                   {
                     string userName = "";
-                    // Every element of the array is copied, whatever UserFriendlyNameLength says.
+                    // The array may be zero-padded, so copying stops at the first zero.
                     ushort[] userFriendlyName = (ushort[])wmiMonitorID.Properties["UserFriendlyName"].Value;
-                    for (int i = 0; i < userFriendlyName.Length; i++)
+                    for (int i = 0; i < userFriendlyName.Length && userFriendlyName[i] != 0; i++)
                     {
                       ushort u = userFriendlyName[i];
                       char c = (char)u;

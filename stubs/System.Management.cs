@@ -7,7 +7,7 @@ namespace System.Management
   using System.IO;
   using System.Linq;
 
-  public class ManagementObjectSearcher
+  public class ManagementObjectSearcher : IDisposable
   {
     readonly string query;
 
@@ -34,9 +34,10 @@ namespace System.Management
       }
       return monitors;
     }
+    public void Dispose() { }
   }
 
-  public class ManagementObjectCollection
+  public class ManagementObjectCollection : IDisposable
   {
     internal readonly List<ManagementObject> Objects = new List<ManagementObject>();
 
@@ -44,6 +45,7 @@ namespace System.Management
     {
       return new ManagementObjectEnumerator { Objects = Objects.GetEnumerator() };
     }
+    public void Dispose() { }
 
     public class ManagementObjectEnumerator : IDisposable
     {
@@ -55,8 +57,9 @@ namespace System.Management
     }
   }
 
-  public class ManagementObject
+  public class ManagementObject : IDisposable
   {
+    public void Dispose() { }
     public Dictionary<string, PropertyData> Properties { get; } = new Dictionary<string, PropertyData>();
     public object this[string propertyName] => Properties[propertyName].Value;
   }

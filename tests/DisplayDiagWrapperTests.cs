@@ -28,6 +28,7 @@ namespace DisplayDiagEvents.Tests
       Assert.Equal("MONITOR\\DEL4083\\", wrapper.GetDeviceId(0));
       Assert.Equal("MONITOR\\SDC4142\\", wrapper.GetDeviceId(1));
       wrapper.Dispose();
+      wrapper.Dispose();
       Assert.Equal(0, wrapper.GetDisplayCount());
     }
 
