@@ -17,33 +17,33 @@ namespace DisplayDiagEvents
     public string TestResults;
     unsafe public DisplayDiagWrapper()
     {
-      // If the call below throws, continue_1 stays false and the finally block frees this
+      // If the call below throws, constructed stays false and the finally block frees this
       // allocation. On success, ownership passes to DisplayTest, which DisposeNative frees.
       var nativeTestResult = (Diagnostic.TestEvent*)Module1.@new(1ul);
-      bool continue_1 = false;
-      Diagnostic.TestEvent* fun_result;
+      bool constructed = false;
+      Diagnostic.TestEvent* testEvent;
       try
       {
         if (nativeTestResult != null)
         {
-          fun_result = Module1.apd(nativeTestResult);
+          testEvent = Module1.apd(nativeTestResult);
         }
         else
         {
-          fun_result = null;
+          testEvent = null;
         }
 
-        continue_1 = true;
+        constructed = true;
       }
       finally
       {
-        if (!continue_1)
+        if (!constructed)
         {
           Module1.delete(nativeTestResult, 1ul);
         }
       }
 
-      DisplayTest = fun_result;
+      DisplayTest = testEvent;
       TestResults = "";
       displayCount = (ushort)(0);
       ActiveIndex = (ushort)(0);
@@ -73,7 +73,7 @@ namespace DisplayDiagEvents
     }
     public string GetConfiguration()
     {
-      string fun_result = "";
+      string configuration = "";
       int activeCount = 0;
 
       int sessionId = Process.GetCurrentProcess().SessionId;
@@ -112,19 +112,19 @@ namespace DisplayDiagEvents
                   // A null or zero-length friendly name falls back to "Laptop Screen".
                   if ((ushort)wmiMonitorID["UserFriendlyNameLength"] != 0)
                   {
-                    string userName = "";
+                    string friendlyName = "";
                     // The array may be zero-padded, so copying stops at the first zero.
                     ushort[] userFriendlyName = (ushort[])wmiMonitorID.Properties["UserFriendlyName"].Value;
                     for (int i = 0; i < userFriendlyName.Length && userFriendlyName[i] != 0; i++)
                     {
                       ushort u = userFriendlyName[i];
                       char c = (char)u;
-                      userName += c.ToString();
+                      friendlyName += c.ToString();
                     }
 
                     // Monitors with the same key overwrite each other, so the last one enumerated
                     // wins.
-                    monitorList[matchMonitor.Value] = userName;
+                    monitorList[matchMonitor.Value] = friendlyName;
                   }
                   else
                   {
@@ -158,17 +158,17 @@ namespace DisplayDiagEvents
             if (monitorList.ContainsKey(deviceId))
             {
               // Each line has the form "name,id,Display\n".
-              fun_result = fun_result + (monitorList[deviceId] + "," + deviceId + ",Display\n");
+              configuration = configuration + (monitorList[deviceId] + "," + deviceId + ",Display\n");
             }
           }
         }
         else
         {
-          Dictionary<string, string>.KeyCollection.Enumerator enumerator_1 = monitorList.Keys.GetEnumerator();
-          while (enumerator_1.MoveNext())
+          Dictionary<string, string>.KeyCollection.Enumerator idEnumerator = monitorList.Keys.GetEnumerator();
+          while (idEnumerator.MoveNext())
           {
-            string monitorId = enumerator_1.Current;
-            fun_result = fun_result + (monitorList[monitorId] + "," + monitorId + ",Display\n");
+            string monitorId = idEnumerator.Current;
+            configuration = configuration + (monitorList[monitorId] + "," + monitorId + ",Display\n");
           }
         }
       }
@@ -178,7 +178,7 @@ namespace DisplayDiagEvents
         Console.WriteLine(e.Message);
       }
 
-      return fun_result;
+      return configuration;
     }
     public void SetCancel([MarshalAs(UnmanagedType.U1)] bool flag)
     {
