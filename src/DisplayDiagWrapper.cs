@@ -45,28 +45,26 @@ namespace DisplayDiagEvents
 
       DisplayTest = testEvent;
       TestResults = "";
-      displayCount = (ushort)(0);
-      ActiveIndex = (ushort)(0);
+      displayCount = 0;
+      ActiveIndex = 0;
       displayInfo = null;
       GC.KeepAlive(this);
     }
     unsafe private void DisposeNative()
     {
-      var nativeTestResult_1 = DisplayTest;
-      if (nativeTestResult_1 != null)
+      if (DisplayTest != null)
       {
-        Module1.delete(nativeTestResult_1, 1ul);
+        Module1.delete(DisplayTest, 1ul);
         DisplayTest = null;
       }
 
-      var displayInfo_1 = displayInfo;
-      if (displayInfo_1 != null)
+      if (displayInfo != null)
       {
-        Module1.beo(displayInfo_1);
+        Module1.beo(displayInfo);
         // Clearing both fields makes a second DisposeNative skip this block and makes
         // GetDisplayCount return 0.
         displayInfo = null;
-        displayCount = (ushort)(0);
+        displayCount = 0;
       }
 
       GC.KeepAlive(this);
@@ -117,9 +115,7 @@ namespace DisplayDiagEvents
                     ushort[] userFriendlyName = (ushort[])wmiMonitorID.Properties["UserFriendlyName"].Value;
                     for (int i = 0; i < userFriendlyName.Length && userFriendlyName[i] != 0; i++)
                     {
-                      ushort u = userFriendlyName[i];
-                      char c = (char)u;
-                      friendlyName += c.ToString();
+                      friendlyName += (char)userFriendlyName[i];
                     }
 
                     // Monitors with the same key overwrite each other, so the last one enumerated
@@ -141,11 +137,7 @@ namespace DisplayDiagEvents
         }
         finally
         {
-          var disposable = enumerator as IDisposable;
-          if (disposable != null)
-          {
-            enumerator.Dispose();
-          }
+          enumerator.Dispose();
         }
 
         // In session 1, only monitors whose key equals GetDeviceId for an active index are listed,
@@ -219,13 +211,11 @@ namespace DisplayDiagEvents
       {
         DisposeNative();
       }
-      return;
     }
     public void Dispose()
     {
       Dispose(true);
       GC.SuppressFinalize(this);
-      return;
     }
   }
 }
