@@ -8,8 +8,8 @@ namespace DisplayDiagEvents
     // Lists the active monitors of every display adapter in displayInfo, in device order.
     public void EnumerateDisplayDevices()
     {
-      Module1.beo(displayInfo);
-      displayInfo = (DISPLAY_DEVICE_INFO*)Module1.@new((ulong)(sizeof(DISPLAY_DEVICE_INFO) * MaxDisplays));
+      NativeMethods.beo(displayInfo);
+      displayInfo = (DISPLAY_DEVICE_INFO*)NativeMethods.@new((ulong)(sizeof(DISPLAY_DEVICE_INFO) * MaxDisplays));
       displayCount = 0;
       DISPLAY_DEVICE_INFO adapter;
       for (uint i = 0; EnumDisplayDevice(null, i, &adapter); i++)
@@ -34,7 +34,7 @@ namespace DisplayDiagEvents
     static bool EnumDisplayDevice(string device, uint index, DISPLAY_DEVICE_INFO* info)
     {
       info->cb = (uint)sizeof(DISPLAY_DEVICE_INFO);
-      return Module1.EnumDisplayDevicesW(device, index, info, 0);
+      return NativeMethods.EnumDisplayDevicesW(device, index, info, 0);
     }
   }
 }

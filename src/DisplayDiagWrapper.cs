@@ -19,14 +19,14 @@ namespace DisplayDiagEvents
     {
       // If the call below throws, constructed stays false and the finally block frees this
       // allocation. On success, ownership passes to DisplayTest, which DisposeNative frees.
-      var nativeTestResult = (Diagnostic.TestEvent*)Module1.@new(1ul);
+      var nativeTestResult = (Diagnostic.TestEvent*)NativeMethods.@new(1ul);
       bool constructed = false;
       Diagnostic.TestEvent* testEvent;
       try
       {
         if (nativeTestResult != null)
         {
-          testEvent = Module1.apd(nativeTestResult);
+          testEvent = NativeMethods.apd(nativeTestResult);
         }
         else
         {
@@ -39,7 +39,7 @@ namespace DisplayDiagEvents
       {
         if (!constructed)
         {
-          Module1.delete(nativeTestResult, 1ul);
+          NativeMethods.delete(nativeTestResult, 1ul);
         }
       }
 
@@ -54,13 +54,13 @@ namespace DisplayDiagEvents
     {
       if (DisplayTest != null)
       {
-        Module1.delete(DisplayTest, 1ul);
+        NativeMethods.delete(DisplayTest, 1ul);
         DisplayTest = null;
       }
 
       if (displayInfo != null)
       {
-        Module1.beo(displayInfo);
+        NativeMethods.beo(displayInfo);
         // Clearing both fields makes a second DisposeNative skip this block and makes
         // GetDisplayCount return 0.
         displayInfo = null;
@@ -177,7 +177,7 @@ namespace DisplayDiagEvents
       // False does nothing, so a requested cancel cannot be withdrawn here.
       if (flag)
       {
-        Module1.CancelTest();
+        NativeMethods.CancelTest();
       }
 
       GC.KeepAlive(this);

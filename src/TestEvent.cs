@@ -1,9 +1,9 @@
 namespace Diagnostic
 {
-  // The native test event. It has no instance fields, so Module1.@new(1) holds one.
+  // The native test event. It has no instance fields, so NativeMethods.@new(1) holds one.
   public struct TestEvent
   {
-    // Raised by Module1.CancelTest, lowered when a new test event is made.
+    // Raised by NativeMethods.CancelTest, lowered when a new test event is made.
     public static bool Cancelled;
   }
 }

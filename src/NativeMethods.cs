@@ -3,8 +3,8 @@ namespace DisplayDiagEvents
   using System;
   using System.Runtime.InteropServices;
 
-  // The module's native functions.
-  internal static unsafe class Module1
+  // The library's native functions.
+  internal static unsafe class NativeMethods
   {
     public static void* @new(ulong size)
     {
